@@ -39,7 +39,7 @@ public class OutfitBarPropertyDisplayer : OutfitPropertyDisplayer
 
 	public override void ShowProperty(bool show)
 	{
-		propertyValueRect.GetComponent<Image>().enabled = !show;
+		propertyValueRect.GetComponent<Image>().enabled = show;
 	}
 
 	/// <summary>

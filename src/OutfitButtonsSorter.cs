@@ -35,8 +35,7 @@ public class OutfitButtonsSorter : MonoBehaviour
 
 	/// <summary>
 	/// Rebuilds every group's button list from its root's children on each call. It returns the
-	/// first group holding a button whose sortingGroupRoot is that group's root, or null if none
-	/// does.
+	/// first group holding b whose sortingGroupRoot is that group's root, or null if none does.
 	/// </summary>
 	public OutfitButtonSortingGroup GetGroup(OutfitItemButton b)
 	{
@@ -45,7 +44,7 @@ public class OutfitButtonsSorter : MonoBehaviour
 			groups[i].buttons = new List<OutfitItemButton>(groups[i].root.GetComponentsInChildren<OutfitItemButton>());
 			for (int j = 0; j < groups[i].buttons.Count; j++)
 			{
-				if (groups[i].buttons[j].sortingGroupRoot == groups[i].root)
+				if (groups[i].buttons[j] == b && b.sortingGroupRoot == groups[i].root)
 				{
 					return groups[i];
 				}	

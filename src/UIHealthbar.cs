@@ -40,7 +40,7 @@ public class UIHealthbar : MonoBehaviour
 				// SetValue only sets the target. This eases toward it each frame and stops once
 				// within percistence.
 				value = Mathf.SmoothDamp(value, targetValue, ref smoothDamp, smoothTime * Time.deltaTime);
-				healthbarStrip.sizeDelta = new Vector2(startSizeDelta.x, startSizeDelta.y * value);
+				healthbarStrip.sizeDelta = new Vector2(startSizeDelta.x * value, startSizeDelta.y);
 				// Below 0.01 the strip image is hidden.
 				if (value < 0.01f)
 				{

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CanvasManager : SinglentonMonoBehaviour<CanvasManager>
+{
+	public StuntShopManager stuntShopManager;
+	public InGameCanvasController inGameCanvas;
+}

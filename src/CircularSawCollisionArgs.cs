@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CircularSawCollisionArgs
+{
+    public float damage;
+    public Collision collision;
+}

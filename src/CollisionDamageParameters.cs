@@ -1,0 +1,5 @@
+[System.Serializable]
+public class CollisionDamageParameters
+{
+    public float minCollisionDamageThreshold;
+}

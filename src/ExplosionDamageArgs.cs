@@ -1,0 +1,4 @@
+public class ExplosionDamageArgs
+{
+    public float damage;
+}

@@ -1,0 +1,5 @@
+public enum JointsFrequencyState
+{
+    normal,
+    weak_3_joint
+}

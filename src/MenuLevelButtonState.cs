@@ -1,0 +1,6 @@
+public enum MenuLevelButtonState
+{
+	locked,
+	unlocked,
+	completed
+}

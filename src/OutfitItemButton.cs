@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class OutfitItemButton : MonoBehaviour
+{
+	public GameObject sortingGroupRoot;
+}

@@ -1,0 +1,5 @@
+public class SoundPlaySettings
+{
+    public float volume = 1f;
+    public float pitch = 1f;
+}

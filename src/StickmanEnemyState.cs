@@ -1,0 +1,5 @@
+public enum StickmanEnemyState
+{
+    alive,
+    dead
+}

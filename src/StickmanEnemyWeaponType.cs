@@ -1,0 +1,7 @@
+public enum StickmanEnemyWeaponType
+{
+    None,
+    Pistol,
+    Rifle,
+    Shotgun
+}

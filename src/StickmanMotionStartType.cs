@@ -1,0 +1,5 @@
+public enum StickmanMotionStartType
+{
+	jump_from_position,
+	run
+}

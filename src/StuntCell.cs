@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class StuntCell : MonoBehaviour
+{
+	public string currentCellStunt;
+	public RectTransform iconRect;
+}

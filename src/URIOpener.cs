@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static class URIOpener
+{
+	public static void OpenURI(string uri)
+	{
+		Application.OpenURL(uri);
+	}
+}

@@ -1,0 +1,6 @@
+public enum WeaponState
+{
+    ready,
+    cooldown,
+    broken
+}
