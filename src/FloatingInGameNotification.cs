@@ -12,9 +12,17 @@ public class FloatingInGameNotification : MonoBehaviour
     public Transform target;
     public Vector3 offset;
     public TargetRelativeOffset mode;
+    Vector3 separation;
 
+    /// <summary>
+    /// The icon keeps the place it was summoned at, relative to target.
+    /// </summary>
     void Start()
     {
+        if (target != null)
+        {
+            separation = transform.position - target.position;
+        }
         Destroy(gameObject, lifeTime);
     }
 
@@ -25,7 +33,7 @@ public class FloatingInGameNotification : MonoBehaviour
     {
         if (target != null)
         {
-            transform.position = target.position + (mode == TargetRelativeOffset.local ? target.rotation * offset : offset);
+            transform.position = target.position + separation + (mode == TargetRelativeOffset.local ? target.rotation * offset : offset);
         }
     }
 }

@@ -1,29 +1,10 @@
-using UnityEngine.EventSystems;
-
-public class JumpStartButton : CustomButton
+/// <summary>
+/// Starts the player's motion like the run button; Initialize readies it for a new attempt.
+/// </summary>
+public class JumpStartButton : RunStartButton
 {
-	bool motionStarted;
-
-	/// <summary>
-	/// Starts the player's motion on the first press only, until Initialize or LevelReset.
-	/// </summary>
-	public override void OnPointerDown(PointerEventData eventData)
-	{
-		base.OnPointerDown(eventData);
-		if (!motionStarted)
-		{
-			motionStarted = true;
-			GameControllerBase.instance.stickmanPlayer.StartMotion();
-		}
-	}
-
 	public void Initialize()
 	{
-		motionStarted = false;
-	}
-
-	public void LevelReset()
-	{
-		Initialize();
+		LevelReset();
 	}
 }
