@@ -118,10 +118,14 @@ public class LevelFlowAndHudTests : HostTest
         Assert.InRange(strip.sizeDelta.x, 100.5f, 199.5f);
         Run(1);
         Assert.InRange(strip.sizeDelta.x, 99, 102);
+        Assert.Equal(20, strip.sizeDelta.y);
         Hud.SetHealthBarValue(2);
         Assert.Equal(1, Hud.playerHealthbar.targetValue);
         Hud.SetHealthBarValue(-1);
         Assert.Equal(0, Hud.playerHealthbar.targetValue);
+        Assert.True(strip.GetComponent<Image>().enabled);
+        Run(1);
+        Assert.False(strip.GetComponent<Image>().enabled);
 
         SinglentonMonoBehaviour<GameData>.instance.AddMoney(12500);
         Hud.UpdateMoneyText();

@@ -215,32 +215,4 @@ public class MenuAndInterfaceTests : HostTest
         healthbar.ShowHealthbar(true);
         Assert.True(healthbar.aboveSpriteRenderer.enabled && healthbar.belowSpriteRenderer.enabled);
     }
-
-    [Fact]
-    public void HudHealthStripEasesItsWidthAndHidesWhenEmpty()
-    {
-        InGameCanvasController hud = Scenes.BuildKillerLevel().hud;
-        Run(Frame);
-        Image strip = hud.playerHealthbar.healthbarStrip.GetComponent<Image>();
-        hud.SetHealthBarValue(0.5f);
-        Run(0.3f);
-        Assert.Equal(100, hud.playerHealthbar.healthbarStrip.sizeDelta.x, 2.1);
-        Assert.Equal(20, hud.playerHealthbar.healthbarStrip.sizeDelta.y);
-        Assert.True(strip.enabled);
-        hud.SetHealthBarValue(-1);
-        Run(0.3f);
-        Assert.Equal(0, hud.playerHealthbar.targetValue);
-        Assert.False(strip.enabled);
-    }
-
-    [Fact]
-    public void MoneyTextGroupsThousandsWithSpaces()
-    {
-        var data = SinglentonMonoBehaviour<GameData>.instance;
-        Assert.Equal("0", data.GetFormatedMoneyText());
-        data.AddMoney(999);
-        Assert.Equal("999", data.GetFormatedMoneyText());
-        data.AddMoney(1233001);
-        Assert.Equal("1 234 000", data.GetFormatedMoneyText());
-    }
 }
