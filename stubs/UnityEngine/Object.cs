@@ -105,7 +105,7 @@ namespace UnityEngine
             for (Type t = from.GetType(); t != null && t != typeof(Object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute)) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     if (!engineType && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     f.SetValue(to, CopyValue(f.GetValue(from), map));
                 }
@@ -129,7 +129,7 @@ namespace UnityEngine
                 foreach (var item in (IList)v) list.Add(CopyValue(item, map));
                 return list;
             }
-            if (t.IsClass && t.IsSerializable && t != typeof(string))
+            if (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t != typeof(string))
             {
                 var copy = Activator.CreateInstance(t, true);
                 CopyFields(v, copy, map);
