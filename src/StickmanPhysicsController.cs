@@ -29,7 +29,7 @@ public class StickmanPhysicsController : MonoBehaviour, IStickmanSkeletonHolder
             StickmanPhysicsLimb limb = physicsLimbs[i];
             limb.physicsController = this;
             StickmanPhysicsLimbInfo info;
-            if (StickmanSkeletonUtils.physicsLimbsInfo.TryGetValue(limb.GetLimbName() ?? "", out info))
+            if (StickmanSkeletonUtils.physicsLimbsInfo.TryGetValue(limb.GetLimbName(), out info))
             {
                 limb.collisionDamageModificator = info.collisionDamageModificator;
                 limb.defaultLimbMass = info.defaultLimbMass;
@@ -68,10 +68,7 @@ public class StickmanPhysicsController : MonoBehaviour, IStickmanSkeletonHolder
     {
         for (int i = 0; i < grabJoints.Count; i++)
         {
-            if (grabJoints[i] != null)
-            {
-                Destroy(grabJoints[i]);
-            }
+            Destroy(grabJoints[i]);
         }
         grabJoints.Clear();
         CanvasManager.instance.inGameCanvas.ShowUngrabButton(showUngrabButton);

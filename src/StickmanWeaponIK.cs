@@ -33,7 +33,7 @@ public class StickmanWeaponIK : MonoBehaviour
         for (int i = 0; i < limbs.Length; i++)
         {
             int priority;
-            StickmanSkeletonUtils.limbsWeaponIKPriority.TryGetValue(limbs[i].GetLimbName() ?? "", out priority);
+            StickmanSkeletonUtils.limbsWeaponIKPriority.TryGetValue(limbs[i].GetLimbName(), out priority);
             if (best == null || priority > bestPriority)
             {
                 best = limbs[i];
