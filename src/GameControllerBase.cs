@@ -17,6 +17,7 @@ public class GameControllerBase : SinglentonMonoBehaviour<GameControllerBase>
 
 	void Start()
 	{
+		SceneTransitionCanvas.instance.DisableTransition();
 		lifes = totalLifes;
 		CanvasManager.instance.inGameCanvas.Initialize();
 		totalEnemies = FindObjectsOfType<StickmanEnemy>().Length;
@@ -75,6 +76,11 @@ public class GameControllerBase : SinglentonMonoBehaviour<GameControllerBase>
 		{
 			CanvasManager.instance.inGameCanvas.LevelReset();
 			stickmanPlayer.LevelReset();
+			// Enemies hold their weapons still until the next jump starts gameplay again.
+			foreach (StickmanEnemy enemy in FindObjectsOfType<StickmanEnemy>())
+			{
+				enemy.playerJumped = false;
+			}
 			if (runZoneTrigger != null)
 			{
 				runZoneTrigger.LevelReset();

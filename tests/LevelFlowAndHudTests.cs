@@ -26,6 +26,7 @@ public class LevelFlowAndHudTests : HostTest
     public void StartLevel(GameType type, StickmanMotionStartType start)
     {
         Open(start, type);
+        Assert.False(SceneTransitionCanvas.instance.transitionRoot.activeSelf);
         bool run = start == StickmanMotionStartType.run;
         Assert.Equal(!run, Hud.jumpStartButton.gameObject.activeSelf);
         Assert.Equal(run, Hud.runStartButton.gameObject.activeSelf);
@@ -180,7 +181,6 @@ public class LevelFlowAndHudTests : HostTest
         Assert.False(Hud.gameMenuRoot.activeSelf);
 
         GameObject transition = SceneTransitionCanvas.instance.transitionRoot;
-        transition.SetActive(false);
         Transform head = Limbs[0].transform;
         Vector3 headStart = head.position;
         Hud.jumpStartButton.OnPointerDown(Tap);
@@ -196,6 +196,11 @@ public class LevelFlowAndHudTests : HostTest
         Assert.True(head.position == headStart);
         Assert.All(Limbs, limb => Assert.True(limb.rb.velocity == Vector3.zero));
         Assert.False(transition.activeSelf);
+        Run(3);
+        Assert.Equal(1f, Hud.playerHealthbar.targetValue);
+        Hud.jumpStartButton.OnPointerDown(Tap);
+        Run(3);
+        Assert.True(Hud.playerHealthbar.targetValue < 1);
         Hud.Restart();
         Hud.Restart();
         Assert.Equal("0/3", Hud.lifesCountKillerText.text);
