@@ -65,9 +65,9 @@ public class EnemyWeapon : WeaponBase
         transform.rotation = armsIK.rotation * Quaternion.Inverse(spawnSettings.localRotation);
 
         StickmanPhysicsLimb[] skeletonLimbs = skeletonHolder.physicsLimbs;
-        // The hinge limits and spring target are shifted by the spawn roll in degrees. For
-        // example, z = 30 turns limits -20..20 into -50..-10.
-        var z = (armsIK.rotation * Quaternion.Inverse(spawnSettings.localRotation)).eulerAngles.z;
+        // The hinge limits and spring target are shifted by the spawn roll in degrees, read as
+        // -180..180. For example, z = 30 turns limits -20..20 into -50..-10.
+        var z = Mathf.DeltaAngle(0, (armsIK.rotation * Quaternion.Inverse(spawnSettings.localRotation)).eulerAngles.z);
 
         for (int i = 0; i < spawnSettings.jointConnections.Count; i++)
         {

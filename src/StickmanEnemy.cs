@@ -278,7 +278,7 @@ public class StickmanEnemy : MonoBehaviour
 
     void OnDeath()
     {
-        healthbar.ShowHealthbar(false);
+        if (healthbar != null) healthbar.ShowHealthbar(false);
         int numberOfLimbs = physicsAnimation.physicsController.physicsLimbs.Length;
         float splitLimbsDice = Random.Range(0f, 1f);
         // With chanceToSplitLimbs 0.3 the dice hits on [0.7, 1], so about 30 % of deaths split.

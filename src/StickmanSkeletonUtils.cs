@@ -385,6 +385,7 @@ public class StickmanSkeletonPoseHolder
 
         if (!poseExists)
         {
+            if (poses == null) poses = new List<StickmanSkeletonPose>();
             poses.Add(new StickmanSkeletonPose { poseName = poseName });
             pose = GetPose(poseName);
         }

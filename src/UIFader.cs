@@ -64,8 +64,9 @@ public class UIFader : SinglentonMonoBehaviour<UIFader>
         for (int i = 0; i < graphics.Count; i++)
         {
             Color c = graphics[i].color;
-            c.a = startAlpha;
+            c.a = 1f;
             graphics[i].color = c;
+            graphics[i].canvasRenderer.SetAlpha(startAlpha);
             graphics[i].CrossFadeAlpha(targetAlpha, duration, ignoreTimeScale);
         }
 

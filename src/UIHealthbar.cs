@@ -41,11 +41,8 @@ public class UIHealthbar : MonoBehaviour
 				// within percistence.
 				value = Mathf.SmoothDamp(value, targetValue, ref smoothDamp, smoothTime * Time.deltaTime);
 				healthbarStrip.sizeDelta = new Vector2(startSizeDelta.x * value, startSizeDelta.y);
-				// Below 0.01 the strip image is hidden.
-				if (value < 0.01f)
-				{
-					healthbarStrip.GetComponent<Image>().enabled = false;
-				}
+				// Below 0.01 the strip image is hidden, and shown again above it.
+				healthbarStrip.GetComponent<Image>().enabled = value >= 0.01f;
 			}
 
 		}
@@ -56,7 +53,7 @@ public class UIHealthbar : MonoBehaviour
 		calculate = false;
 		value = _value;
 		healthbarStrip.sizeDelta = new Vector2(startSizeDelta.x * value, startSizeDelta.y);
-
+		healthbarStrip.GetComponent<Image>().enabled = value >= 0.01f;
 	}
 
 	/// <summary>

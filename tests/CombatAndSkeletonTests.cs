@@ -68,8 +68,10 @@ public class CombatAndSkeletonTests : HostTest
         Assert.All(shotgun.lineRenderes, l => Assert.False(l.gameObject.activeSelf));
     }
 
-    [Fact]
-    public void WeaponSpawn()
+    [Theory]
+    [InlineData(30)]
+    [InlineData(-30)]
+    public void WeaponSpawn(float roll)
     {
         var level = Scenes.BuildKillerLevel(Type.None);
         var root = Scenes.Make("Extra", null);
@@ -78,16 +80,16 @@ public class CombatAndSkeletonTests : HostTest
         enemy.useCustomSettings = true;
         enemy.enemyWeaponCustomSettings = new EnemyWeaponCustomSettings { fireRate = 3, weaponIKFollowRotation = 90 };
         Transform arms = enemy.stickmanWeaponIK.armsIKRoot;
-        arms.rotation = Quaternion.Euler(0, 0, 30);
+        arms.rotation = Quaternion.Euler(0, 0, roll);
         root.SetActive(true);
 
         EnemyWeapon weapon = enemy.enemyWeapon;
         Assert.Equal(arms.TransformPoint(new Vector3(0.1f, 0, 0)), weapon.transform.position);
-        Assert.Equal(30, weapon.transform.rotation.eulerAngles.z, 3);
+        Assert.Equal((roll + 360) % 360, weapon.transform.rotation.eulerAngles.z, 3);
         HingeJoint joint = weapon.limbConnectionJoint;
         Assert.Same(Limb(enemy.physicsAnimation, "rarm2").rb, joint.connectedBody);
-        Assert.Equal(-50, joint.limits.min, 3);
-        Assert.Equal(-10, joint.limits.max, 3);
+        Assert.Equal(-20 - roll, joint.limits.min, 3);
+        Assert.Equal(20 - roll, joint.limits.max, 3);
         Assert.Equal(3, weapon.fireRate);
         Assert.Equal(90, weapon.weaponIKFollowRotation);
 
@@ -166,6 +168,7 @@ public class CombatAndSkeletonTests : HostTest
         StickmanEnemy first = level.enemies[0], last = level.enemies[1];
         first.chanceToSplitLimbs = 0;
         last.chanceToSplitLimbs = 1;
+        last.healthbar = null;
         StickmanPhysicsLimb head = Limb(first.physicsAnimation, "head");
         Run(Frame);
         head.GetBulletDamage(new BulletDamageArgs { damage = 100 });
@@ -285,7 +288,7 @@ public class CombatAndSkeletonTests : HostTest
         Utils.ApplyMotionInfo(Utils.GetPhysicsLimbsMotionInfo(a.physicsController), b.physicsController);
         Assert.All(limbs, l => Assert.Equal(l.rb.velocity, Limb(b, l.GetLimbName()).rb.velocity));
 
-        var poses = new StickmanSkeletonPoseHolder { poses = new List<StickmanSkeletonPose>() };
+        var poses = new StickmanSkeletonPoseHolder();
         Transform spine = limbs[1].transform, arm = limbs[5].transform;
         spine.rotation = Quaternion.Euler(0, 0, 30);
         poses.SavePose("stand", a.physicsController);

@@ -127,6 +127,13 @@ public class LevelFlowAndHudTests : HostTest
         Assert.True(strip.GetComponent<Image>().enabled);
         Run(1);
         Assert.False(strip.GetComponent<Image>().enabled);
+        Hud.SetHealthBarValue(1);
+        Run(1);
+        Assert.True(strip.GetComponent<Image>().enabled);
+        Hud.SetHealthBarValue(0);
+        Run(1);
+        Hud.playerHealthbar.SetValueHard(0.5f);
+        Assert.True(strip.GetComponent<Image>().enabled);
 
         SinglentonMonoBehaviour<GameData>.instance.AddMoney(12500);
         Hud.UpdateMoneyText();

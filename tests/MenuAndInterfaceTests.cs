@@ -189,6 +189,9 @@ public class MenuAndInterfaceTests : HostTest
         fader.StopFade();
         Run(1);
         Assert.True(group.activeSelf);
+        fader.FadeNative(group, 0, 1, 0.5f, true);
+        Run(0.6f);
+        Assert.Equal(1, faded.GetAlpha() * faded.GetComponent<Image>().color.a);
     }
 
     [Fact]
