@@ -65,7 +65,7 @@ public class EnemyShotgun : EnemyWeapon
                 }
 
                 // A volley fired while tracers are still animating gets no lines.
-                if (bullletLineCoroutine == null) bullletLineCoroutine = StartCoroutine(animateBulletLine(starts, ends));
+                if (bulletLineCoroutine == null) bulletLineCoroutine = StartCoroutine(animateBulletLine(starts, ends));
             }
         }
     }
@@ -102,7 +102,7 @@ public class EnemyShotgun : EnemyWeapon
         {
             lineRenderes[i].gameObject.SetActive(false);
         }
-        bullletLineCoroutine = null;
+        bulletLineCoroutine = null;
     }
 
 }

@@ -14,7 +14,7 @@ public class EnemyWeapon : WeaponBase
     public LineRenderer bulletLine;
     public StickmanWeaponIK weaponIK;
 
-	protected Coroutine bullletLineCoroutine;
+	protected Coroutine bulletLineCoroutine;
 
     [Header("Events")]
     public WeaponJointBreakEvent OnWeaponJointBreak;
@@ -163,11 +163,11 @@ public class EnemyWeapon : WeaponBase
                     }
 
                     // Only one tracer at a time; a shot during an active tracer draws none.
-                    if (bullletLineCoroutine == null) bullletLineCoroutine = StartCoroutine(animateBulletLine(shootPoint.position, hit.point));
+                    if (bulletLineCoroutine == null) bulletLineCoroutine = StartCoroutine(animateBulletLine(shootPoint.position, hit.point));
                 }
                 else
                 {
-                    if (bullletLineCoroutine == null) bullletLineCoroutine = StartCoroutine(animateBulletLine(shootPoint.position, shootPoint.position + shootPoint.right * maxShootRadius));
+                    if (bulletLineCoroutine == null) bulletLineCoroutine = StartCoroutine(animateBulletLine(shootPoint.position, shootPoint.position + shootPoint.right * maxShootRadius));
                 }
             }
         }
@@ -196,7 +196,7 @@ public class EnemyWeapon : WeaponBase
             yield return null;
         }
         bulletLine.gameObject.SetActive(false);
-        bullletLineCoroutine = null;
+        bulletLineCoroutine = null;
     }
 
     public override bool ShootInput()

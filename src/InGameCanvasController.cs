@@ -413,7 +413,7 @@ public class InGameCanvasController : MonoBehaviour
 			// The check is strict, so a tap exactly at the end of the cooldown is ignored.
 			if (Time.time > lastPlayerWeaponUseTime + GameControllerBase.instance.stickmanPlayer.playerWeaponUseDelay)
 			{
-				GameControllerBase.instance.stickmanPlayer.playerWeaponSystem.ActivatePlayerWeapon1();
+				GameControllerBase.instance.stickmanPlayer.playerWeaponSystem.ActivatePlayerWeapon();
 			}
 		}
 		else

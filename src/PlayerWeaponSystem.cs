@@ -17,7 +17,7 @@ public class PlayerWeaponSystem : MonoBehaviour
 		}
 	}
 
-	public void ActivatePlayerWeapon1()
+	public void ActivatePlayerWeapon()
 	{
 		weapon.SetActive(true);
 		CanvasManager.instance.inGameCanvas.ShowPlayerWeaponGroup(true);
