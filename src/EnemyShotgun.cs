@@ -39,8 +39,8 @@ public class EnemyShotgun : EnemyWeapon
                 {
                     // Spreads pellets evenly across the spread angle, edges included. For example,
                     // 4 pellets over 15 degrees give -7.5, -2.5, 2.5 and 7.5.
-                    var angle = Mathf.Lerp(-shotSpreadAngle * 0.5f, shotSpreadAngle * 0.5f, (float) i/(float)(bulletsCount - 1));
-                    var direction = Quaternion.Euler(0, 0, angle) * shootPoint.right; ;
+                    var angle = Mathf.Lerp(-shotSpreadAngle * 0.5f, shotSpreadAngle * 0.5f, (float)i / (bulletsCount - 1));
+                    var direction = Quaternion.Euler(0, 0, angle) * shootPoint.right;
 
                     RaycastHit hit;
                     if (Physics.Raycast(shootPoint.position, direction, out hit, maxShootRadius, shootLayerMask))

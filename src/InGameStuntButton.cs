@@ -33,7 +33,7 @@ public class InGameStuntButton : CustomButton
 	{
 		ActivateButton(true);
 		stuntIconImage.sprite = sprite;
-		stuntIconImage.GetComponent<RectTransform>().sizeDelta = CanvasManager.instance.stuntShopManager.GetStuntCellIconRect(currentStunt).sizeDelta;
+		stuntIconImage.rectTransform.sizeDelta = CanvasManager.instance.stuntShopManager.GetStuntCellIconRect(currentStunt).sizeDelta;
 		stuntIconImage.rectTransform.rotation = CanvasManager.instance.stuntShopManager.GetStuntCellIconRect(currentStunt).rotation;
 	}
 

@@ -22,7 +22,7 @@ public class MenuCanvas : MonoBehaviour
 			fadeGroupRoot = targetGo == null ? gameObject : targetGo,
 			startAlpha = inOrOut ? 0f : 1f,
 			endAlpha = inOrOut ? 1f : 0f,
-			fadeTime = inOrOut ? 0.3f : 0.3f,
+			fadeTime = 0.3f,
 			fadeExceptions = fadeExceptions,
 			activateRoot = inOrOut
 		});

@@ -128,11 +128,10 @@ public class MenuLevelButtonsGroup : MonoBehaviour
 	/// </summary>
 	public void SetSortedPosition(int ind, RectTransform button)
 	{	
-		MenuButtonSortingGroup group = this.group;
 		Vector2 pos = new Vector2(
 			group.rightOffset + group.gapWidth * (ind % group.rawLength) + group.buttonWidth * ((ind) % group.rawLength + 0.5f),
 			-1f * (group.topOffset + group.gapHeight * (ind / group.rawLength) + group.buttonHeight * ((ind) / group.rawLength + 0.5f)));
 		
-		button.GetComponent<RectTransform>().anchoredPosition = pos;
+		button.anchoredPosition = pos;
 	}
 }

@@ -22,7 +22,7 @@ public class WorldHealthbar : MonoBehaviour
     public float percistence = 0.01f;
     void Awake()
     {
-        t = GetComponent<Transform>();
+        t = transform;
         startLocalScale = t.localScale;
     }
 
