@@ -103,8 +103,8 @@ public class EnemyWeapon : WeaponBase
         while (t < 1)
         {
             t += Time.deltaTime;
-            rb.velocity = new Vector3(0, 0, 0);
-            rb.angularVelocity = new Vector3(0, 0, 0);
+            rb.velocity = Vector3.zero;
+            rb.angularVelocity = Vector3.zero;
             yield return null;
         }
 

@@ -71,8 +71,8 @@ public class InGameCanvasController : MonoBehaviour
 	/// <summary>
 	/// Fades a UI group in (true) or out (false). With no root it fades beforeStartGroup, and with
 	/// no exceptions it uses this canvas's fadeExceptions. Fading in takes
-	/// UIFader.standartFadeInTime, fading out takes 0.3s, and the root is activated only when
-	/// fading in.
+	/// UIFader.standartFadeInTime, fading out takes UIFader.standartFadeOutTime, and the root is
+	/// activated only when fading in.
 	/// </summary>
 	public void FadeAlpha(bool inOrOut, GameObject targetRoot = null, CanvasRenderer[] exceptions = null)
 	{
@@ -81,7 +81,7 @@ public class InGameCanvasController : MonoBehaviour
 			fadeGroupRoot = targetRoot == null ? beforeStartGroup : targetRoot,
 			startAlpha = inOrOut ? 0f : 1f,
 			endAlpha = inOrOut ? 1f : 0f,
-			fadeTime = inOrOut ? UIFader.standartFadeInTime : 0.3f,
+			fadeTime = inOrOut ? UIFader.standartFadeInTime : UIFader.standartFadeOutTime,
 			fadeExceptions = exceptions != null ? exceptions : fadeExceptions,
             activateRoot = inOrOut });
 	}
@@ -229,8 +229,8 @@ public class InGameCanvasController : MonoBehaviour
 	{
 		yield return new WaitForSeconds(timeDelay);
 		FadeAlpha(false, notificationBarRoot, null);
-		// Waits out the 0.3s fade-out before another notice may start.
-		yield return new WaitForSeconds(0.3f);
+		// Waits out the fade-out before another notice may start.
+		yield return new WaitForSeconds(UIFader.standartFadeOutTime);
 		notificationBarShowCoroutine = null;
 	}
 

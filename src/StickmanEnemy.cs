@@ -157,8 +157,8 @@ public class StickmanEnemy : MonoBehaviour
             t += Time.deltaTime;
             for (int i = 0; i < physicsAnimation.physicsController.physicsLimbs.Length; i++)
             {
-                physicsAnimation.physicsController.physicsLimbs[i].rb.velocity = new Vector3(0, 0, 0);
-                physicsAnimation.physicsController.physicsLimbs[i].rb.angularVelocity = new Vector3(0, 0, 0);
+                physicsAnimation.physicsController.physicsLimbs[i].rb.velocity = Vector3.zero;
+                physicsAnimation.physicsController.physicsLimbs[i].rb.angularVelocity = Vector3.zero;
             }
             yield return null;
         }
@@ -316,12 +316,12 @@ public class StickmanEnemy : MonoBehaviour
         SinglentonMonoBehaviour<EffectsManager>.instance.PlaySoundOnce("bone-crack", new SoundPlaySettings() { volume = 0.2f, pitch = Random.Range(0.6f, 1f) });
         SinglentonMonoBehaviour<EffectsManager>.instance.PlaySoundOnce("death-splat", new SoundPlaySettings() { volume = 0.2f, pitch = Random.Range(0.6f, 1f) });
         SinglentonMonoBehaviour<EffectsManager>.instance.SummonFloatingIcon("EnemyDeathIcon", StickmanSkeletonUtils.GetPhysicsLimb(physicsAnimation.physicsController.physicsLimbs, "head").GetLimbTransform(),
-            StickmanSkeletonUtils.GetPhysicsLimb(physicsAnimation.physicsController.physicsLimbs, "head").GetLimbTransform().position + randomDirection * 1.2f, new Vector3(0f, 0f, 0f), FloatingInGameNotification.TargetRelativeOffset.world);
+            StickmanSkeletonUtils.GetPhysicsLimb(physicsAnimation.physicsController.physicsLimbs, "head").GetLimbTransform().position + randomDirection * 1.2f, Vector3.zero, FloatingInGameNotification.TargetRelativeOffset.world);
         //Удаление
         for (int i = 0; i < numberOfLimbs; i++)
         {
             // Fade to transparent black after limbsDissapearDelay.
-            physicsAnimation.physicsController.physicsLimbs[i].DestroyColorAnimation(new Vector4(0, 0, 0, 0), limbsDissapearDelay, limbsDissapearTime);
+            physicsAnimation.physicsController.physicsLimbs[i].DestroyColorAnimation(Color.clear, limbsDissapearDelay, limbsDissapearTime);
         }
         // The object is removed 0.05 s after the fade ends: 3 + 3 + 0.05 = 6.05 s with the
         // defaults.
@@ -402,7 +402,7 @@ public class StickmanEnemy : MonoBehaviour
             }
             else
             {
-                enemyWeapon.rb.velocity = new Vector3(0, 0, 0);
+                enemyWeapon.rb.velocity = Vector3.zero;
             }
         }
     }
